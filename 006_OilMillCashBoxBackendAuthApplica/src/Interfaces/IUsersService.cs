@@ -16,7 +16,7 @@ namespace OilMill_CashBox_Backend.Auth.Application.Interfaces
         User GetById(string id);
         User GetByUsername(string loginModelUsername);
         Task<IdentityResult> Create(User user);
-        Task<IdentityResult> Update(string id, User user, string password);
+        Task<IdentityResult> Update(string id, User user, string password = null);
 
         void Delete(string id);
 

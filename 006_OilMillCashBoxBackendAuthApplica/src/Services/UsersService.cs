@@ -86,7 +86,7 @@ namespace OilMill_CashBox_Backend.Auth.Application.Services
             return await _userManager.CreateAsync(user, phoneNumber);
         }
 
-        public async Task<IdentityResult> Update(string id, User userParams, string password)
+        public async Task<IdentityResult> Update(string id, User userParams, string password = null)
         {
             var user = await _userManager.FindByIdAsync(id);
 

@@ -42,7 +42,7 @@ namespace OilMill_CashBox_Backend.CashBoxs.Data.Context
         {
             // Reads the "DBConnection" entry from ConnectionStrings in the configuration given to
             // the constructor; it runs on first use of the context, not at construction.
-            optionsBuilder.UseSqlServer(Configuration.GetConnectionString("DBConnection"));
+            optionsBuilder.UseSqlite(Configuration.GetConnectionString("DBConnection"));
         }
 
 

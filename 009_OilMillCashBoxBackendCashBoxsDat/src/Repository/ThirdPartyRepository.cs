@@ -44,7 +44,7 @@ namespace OilMill_CashBox_Backend.CashBoxs.Data.Repository
             // balance is nonzero are kept; a null id keeps every such supplier. Their operations
             // are then limited to the current campaign and to types that update the balance or are
             // paid by cheque.
-            return _ctx.ThirdPartys.Where(tp => tp.Operations.Any(o => o.ThirPartyBalance != 0) && tp.IsOliveSupplier && (!thirdPartyId.HasValue || tp.Id == thirdPartyId)).SelectMany(o => o.Operations).Where(o => o.CampaignId.HasValue && o.Campaign.IsCurrent && (o.OperationType.WithBalanceUpdate || o.PaymentMode == Domain.Models.Enums.PaymentModeEnum.CHECK)).Include(o => o.ThirdParty).Include(o => o.OperationType);
+            return _ctx.ThirdPartys.Where(tp => tp.Operations.Any(o => o.ThirPartyBalance != 0) && tp.IsOliveSupplier && (!thirdPartyId.HasValue || tp.Id == thirdPartyId)).SelectMany(o => o.Operations).Where(o => o.CampaignId.HasValue && o.Campaign.IsCurrent && (o.OperationType.WithBalanceUpdate || o.PaymentMode == PaymentMode.Check)).Include(o => o.ThirdParty).Include(o => o.OperationType);
         }
 
         public bool VerifyExistingAttribute(string attribute, string value, int? id)

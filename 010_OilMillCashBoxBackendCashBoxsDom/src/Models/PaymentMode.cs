@@ -10,5 +10,6 @@ namespace OilMill_CashBox_Backend.CashBoxs.Domain.Models
         BankTransfer,
         InAdvance,
         WithholdingTax,
+        AvancementOnCharges,
     }
 }

@@ -1,0 +1,7 @@
+namespace OilMill_CashBox_Backend.Auth.Domain.Models
+{
+    public enum PermissionGroup
+    {
+        SuperAdmins
+    }
+}

@@ -1,0 +1,6 @@
+namespace OilMill_CashBox_Backend.Core.Events
+{
+    public abstract class Event
+    {
+    }
+}
