@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Microsoft.AspNetCore.Builder;
@@ -133,6 +134,24 @@ using (var scope = app.Services.CreateScope())
     provider.GetRequiredService<NorvoRioContext>().Database.EnsureCreated();
     app.Services.GetRequiredService<GatewayContext>().Database.EnsureCreated();
     Directory.CreateDirectory(configuration["UploadPath"]);
+
+    // The first SuperAdmin: username firstname.lastname, password the phone number.
+    if (!provider.GetRequiredService<RoleManager<IdentityRole>>().Roles.Any())
+    {
+        var rolesService = provider.GetRequiredService<IRolesService>();
+        var usersService = provider.GetRequiredService<IUsersService>();
+        rolesService.CreateRole("SuperAdmin");
+        rolesService.CreateRole("Admin");
+
+        var superAdmin = new User
+        {
+            Firstname = configuration["SuperAdmin:Firstname"],
+            Lastname = configuration["SuperAdmin:Lastname"],
+            PhoneNumber = configuration["SuperAdmin:Phone"]
+        };
+        usersService.Create(superAdmin).GetAwaiter().GetResult();
+        rolesService.AddUserToRole(superAdmin, "SuperAdmin");
+    }
 }
 
 app.UseAuthentication();

@@ -1,6 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text.Json;
+using System.Threading.Tasks;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.Configuration;
@@ -12,6 +17,10 @@ namespace Backend.Tests
     /// </summary>
     public class BackendFactory : WebApplicationFactory<Program>
     {
+        // The first SuperAdmin of appsettings.json: username firstname.lastname, password the phone.
+        public const string SuperAdmin = "super.admin";
+        public const string SuperAdminPassword = "21600000000";
+
         public string Folder { get; } = Path.Combine(Path.GetTempPath(), "backend-tests", Guid.NewGuid().ToString("N"));
 
         protected override void ConfigureWebHost(IWebHostBuilder builder)
@@ -26,6 +35,25 @@ namespace Backend.Tests
                 ["ConnectionStrings:GatewayConnection"] = "Data Source=" + Path.Combine(Folder, "gateway.db"),
                 ["UploadPath"] = Path.Combine(Folder, "uploads")
             }));
+        }
+
+        public async Task<HttpResponseMessage> Login(string username, string password)
+        {
+            return await CreateClient().PostAsJsonAsync("/auth/api/auth/login", new { username, password });
+        }
+
+        public async Task<string> Token(string username, string password)
+        {
+            var response = await Login(username, password);
+            response.EnsureSuccessStatusCode();
+            return JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement.GetProperty("token").GetString();
+        }
+
+        public async Task<HttpClient> SignedIn(string username = SuperAdmin, string password = SuperAdminPassword)
+        {
+            var client = CreateClient();
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", await Token(username, password));
+            return client;
         }
     }
 }
