@@ -12,6 +12,7 @@ using NorvoRio.Application.Services;
 using NorvoRio.Data.Context;
 using NorvoRio.Data.Repositories;
 using NorvoRio.Domain.Interfaces;
+using OilMill_CashBox_Backend.Auth.Application.EventHandlers;
 using OilMill_CashBox_Backend.Auth.Application.Interfaces;
 using OilMill_CashBox_Backend.Auth.Application.Services;
 using OilMill_CashBox_Backend.Auth.Data.Contexts;
@@ -30,6 +31,7 @@ using OilMill_CashBox_Backend.Sites.Application.Services;
 using OilMill_CashBox_Backend.Sites.Data.Context;
 using OilMill_CashBox_Backend.Sites.Data.Repositories;
 using OilMill_CashBox_Backend.Sites.Data.Repository;
+using OilMill_CashBox_Backend.Sites.Domain.Events;
 using OilMill_CashBox_Backend.Sites.Domain.Interfaces;
 using OilMill_CashBox_Backend.Sites.Domain.RequestHandlers;
 using OilMill_CashBox_Backend.Sites.Domain.Requests;
@@ -64,6 +66,7 @@ services.AddScoped<IPermissionsRepository, PermissionsRepository>();
 services.AddScoped<IUsersService, UsersService>();
 services.AddScoped<IRolesService, RolesService>();
 services.AddScoped<IPermissionsService, PermissionsService>();
+services.AddScoped<IEventHandler<SiteCreatedEvent>, SiteCreatedEventHandler>();
 
 // Sites
 services.AddScoped<ISitesRepository, SitesRepository>();

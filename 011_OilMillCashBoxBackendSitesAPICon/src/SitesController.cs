@@ -35,7 +35,7 @@ namespace OilMill_CashBox_Backend.Sites.API.Controllers
 
         [HttpPost]
         [Authorize(Roles = "SuperAdmin")]
-        public async Task<SiteVM> CreateSite([FromBody] SiteCM _site)
+        public async Task<SiteVM> CreateSite([FromForm] SiteCM _site)
         {
             var site = _mapper.Map<Domain.Models.Site>(_site);
 
@@ -86,7 +86,7 @@ namespace OilMill_CashBox_Backend.Sites.API.Controllers
         [HttpPut("{id}")]
 
         [Authorize(Roles = "SuperAdmin")]
-        public async Task<SiteVM> UpdateSite([FromRoute] int id, [FromBody] SiteCM _site)
+        public async Task<SiteVM> UpdateSite([FromRoute] int id, [FromForm] SiteCM _site)
         {
             var siteSaved = _sitesService.GetSite(id);
 

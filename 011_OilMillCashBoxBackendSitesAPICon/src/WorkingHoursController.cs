@@ -97,8 +97,6 @@ namespace OilMill_CashBox_Backend.Sites.API.Controllers
             // Overwriting SiteId keeps the period in the caller's location whatever the body says.
             workingHours.SiteId = siteId;
 
-            _workingHoursService.Update(workingHours);
-
             // Validation runs with the period's SiteId, which was just set from the claim.
             string result = _workingHoursService.VerifNewPeriod(workingHours.SiteId, workingHours);
 

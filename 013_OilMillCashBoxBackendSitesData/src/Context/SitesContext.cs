@@ -20,7 +20,9 @@ namespace OilMill_CashBox_Backend.Sites.Data.Context
         }
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
-            optionsBuilder.UseSqlite(Configuration.GetConnectionString("SitesConnection"));
+            // Reads are not tracked, so a controller's ownership check leaves Update free to attach the sent entity.
+            optionsBuilder.UseSqlite(Configuration.GetConnectionString("SitesConnection"))
+                .UseQueryTrackingBehavior(QueryTrackingBehavior.NoTracking);
         }
     }
 }
