@@ -65,7 +65,7 @@ namespace OilMill_CashBox_Backend.CashBoxs.Data.Repository
                 // The box's links are replaced wholesale: existing rows are removed and the
                 // incoming list added, so any type missing from the list is no longer allowed.
                 IQueryable<CashBoxOperationType> cot = _ctx.CashBoxOperationTypes.Where(cot => cot.CashBoxId == cashBox.Id);
-                _ctx.CashBoxOperationTypes.RemoveRange(cot);
+                cot.ExecuteDelete();
                 _ctx.CashBoxOperationTypes.AddRange(cashBox.CashBoxOperationTypes);
 
                 _ctx.CashBoxs.Update(cashBox);

@@ -202,7 +202,7 @@ namespace OilMill_CashBox_Backend.CashBoxs.Data.Repository
                 {
                     foreach (var movement in operation.Movements)
                     {
-                        movement.Number = newMovementNumber + 1;
+                        movement.Number = newMovementNumber;
                         movement.CampaignId = currentCampaign?.Id;
                         cashBox.CashBalance += movement.IncomingAmount;
                         cashBox.CashBalance -= movement.OutcomingAmount;

@@ -28,9 +28,9 @@ namespace OilMill_CashBox_Backend.CashBoxs.Data.Repository
 
         public ThirdParty GetByAMId(int AMId)
         {
-            // First throws when no record has this AM id; AsNoTracking leaves the result
+            // Null when no record has this AM id; AsNoTracking leaves the result
             // untracked, so changes to it are not saved without attaching it.
-            return _ctx.ThirdPartys.AsNoTracking().First(tp => tp.IdFromAM == AMId);
+            return _ctx.ThirdPartys.AsNoTracking().FirstOrDefault(tp => tp.IdFromAM == AMId);
         }
 
         public IEnumerable<ThirdParty> GetByType(ThirdPartyType type)
