@@ -18,10 +18,10 @@ namespace NorvoRio.Data.Repositories
 
         public Domain.Models.Fournisseur_Olive GetById(int id)
         {
-            // First throws when the id does not exist; AsNoTracking lets the returned object be
+            // Null when the id does not exist; AsNoTracking lets the returned object be
             // attached later by Update without a tracking conflict.
             return _ctx.Fournisseur_Olives.AsNoTracking()
-                .First(fo => fo.id_fournisseur_olive == id);
+                .FirstOrDefault(fo => fo.id_fournisseur_olive == id);
         }
         public Domain.Models.Fournisseur_Olive Update(Domain.Models.Fournisseur_Olive fournisseur)
         {
