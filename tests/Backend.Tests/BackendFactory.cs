@@ -37,6 +37,15 @@ namespace Backend.Tests
             }));
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+            if (Directory.Exists(Folder))
+            {
+                Directory.Delete(Folder, true);
+            }
+        }
+
         public async Task<HttpResponseMessage> Login(string username, string password)
         {
             return await CreateClient().PostAsJsonAsync("/auth/api/auth/login", new { username, password });
