@@ -9,9 +9,7 @@ namespace OilMill_CashBox_Backend.Sites.API.AutoMapper
     {
         public AutoMapperProfile()
         {
-            CreateMap<SiteCM, Site>()
-                .ForMember(s => s.Logo, opt => opt.Ignore())
-                .ForMember(s => s.LogoWide, opt => opt.Ignore());
+            CreateMap<SiteCM, Site>();
 
             CreateMap<Site, SiteVM>();
 
