@@ -40,12 +40,12 @@ var builder = WebApplication.CreateBuilder(args);
 var services = builder.Services;
 var configuration = builder.Configuration;
 
-// Contexts: each reads its own connection string; the gateway's is taken by the middleware's constructor.
+// Contexts: each reads its own connection string; the gateway's is taken by the middleware for each request.
 services.AddDbContext<AuthContext>();
 services.AddDbContext<SitesContext>();
 services.AddDbContext<CashBoxsContext>();
 services.AddDbContext<NorvoRioContext>();
-services.AddSingleton<GatewayContext>();
+services.AddDbContext<GatewayContext>();
 
 services.AddIdentityCore<User>(options =>
     {
@@ -135,7 +135,7 @@ using (var scope = app.Services.CreateScope())
     provider.GetRequiredService<SitesContext>().Database.EnsureCreated();
     provider.GetRequiredService<CashBoxsContext>().Database.EnsureCreated();
     provider.GetRequiredService<NorvoRioContext>().Database.EnsureCreated();
-    app.Services.GetRequiredService<GatewayContext>().Database.EnsureCreated();
+    provider.GetRequiredService<GatewayContext>().Database.EnsureCreated();
     Directory.CreateDirectory(configuration["UploadPath"]);
 
     // The first SuperAdmin: username firstname.lastname, password the phone number.

@@ -1,6 +1,8 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System;
 using System.IO;
 using System.Linq;
@@ -14,15 +16,15 @@ namespace OilMill_CashBox_Backend.Gateway.Logging
     {
         private readonly RequestDelegate _next;
         private readonly IConfiguration _configuration;
-        private readonly GatewayContext _ctx;
-        public RequestLoggingMiddleware(RequestDelegate next, GatewayContext ctx)
+        private readonly ILogger<RequestLoggingMiddleware> _logger;
+        public RequestLoggingMiddleware(RequestDelegate next, ILogger<RequestLoggingMiddleware> logger)
         {
             _next = next;
-            _ctx = ctx;
+            _logger = logger;
         }
 
 
-        public async Task Invoke(HttpContext httpContext)
+        public async Task Invoke(HttpContext httpContext, GatewayContext ctx)
         {
             Stream originalRequestBody = httpContext.Request.Body;
             String requestBody = await GetRequestBody(httpContext.Request);
@@ -41,27 +43,27 @@ namespace OilMill_CashBox_Backend.Gateway.Logging
                     {
                         StreamReader re = new StreamReader(httpContext.Request.Body, Encoding.UTF8);
                         RequestLog requestLog = new RequestLog {
-                            UserId = claims.First(c => c.Type == "UserId").Value,
-                            User = claims.First(c => c.Type == "Username").Value,
-                            SiteId = Convert.ToInt32(claims.First(c => c.Type == "SiteId").Value),
-                            Site = claims.First(c => c.Type == "Site").Value,
+                            UserId = claims.FirstOrDefault(c => c.Type == "UserId")?.Value,
+                            User = claims.FirstOrDefault(c => c.Type == "Username")?.Value,
+                            SiteId = Convert.ToInt32(claims.FirstOrDefault(c => c.Type == "SiteId")?.Value),
+                            Site = claims.FirstOrDefault(c => c.Type == "Site")?.Value,
                             Microservice = GetRequestMicroservice(httpContext.Request.Path.Value),
                             Path = httpContext.Request.Path.Value,
                             Method = httpContext.Request.Method,
-                            Data = requestBody,
+                            Data = HidePasswords(requestBody),
                             Date = DateTime.Now,
                             Params = JsonConvert.SerializeObject(httpContext.Request.Query)
                         };
 
-                        _ctx.Add(requestLog);
+                        ctx.Add(requestLog);
                         try
                         {
-                            await _ctx.SaveChangesAsync();
+                            await ctx.SaveChangesAsync();
 
                         }
                         catch (Exception e)
                         {
-                            
+                            _logger.LogError(e, "The request log of {Path} was not saved", requestLog.Path);
                         }
                     }
                 }
@@ -84,6 +86,24 @@ namespace OilMill_CashBox_Backend.Gateway.Logging
                     return "NorvoRio";
                 default:
                     return "Unknown";
+            }
+        }
+
+        private String HidePasswords(String body)
+        {
+            try
+            {
+                var json = JToken.Parse(body) as JContainer ?? new JArray();
+                var passwords = json.Descendants().OfType<JProperty>().Where(p => p.Name.ToLower().Contains("password")).ToList();
+                if (!passwords.Any())
+                    return body;
+
+                passwords.ForEach(p => p.Value = "*****");
+                return json.ToString(Formatting.None);
+            }
+            catch (JsonReaderException)
+            {
+                return body;
             }
         }
 

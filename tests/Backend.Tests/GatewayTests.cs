@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
@@ -26,7 +27,8 @@ namespace Backend.Tests
             for (var i = 0; i < 50 && (logs == null || logs.Count < atLeast); i++)
             {
                 await Task.Delay(20);
-                logs = _factory.Services.GetRequiredService<GatewayContext>().RequestLogs.AsNoTracking().OrderBy(l => l.Id).ToList();
+                using var scope = _factory.Services.CreateScope();
+                logs = scope.ServiceProvider.GetRequiredService<GatewayContext>().RequestLogs.OrderBy(l => l.Id).ToList();
             }
             return logs;
         }
@@ -52,11 +54,14 @@ namespace Backend.Tests
             Assert.Equal(HttpStatusCode.OK, (await admin.PostAsJsonAsync("/sites/api/employees?source=desk", new { name = "Lotfi" })).StatusCode);
             var info = await admin.GetFromJsonAsync<Dictionary<string, object>>("/auth/api/users/userinfo");
             var id = info["id"].ToString();
-            Assert.Equal(HttpStatusCode.OK, (await admin.PutAsJsonAsync("/auth/api/users/" + id, new { id, firstname = "Dorra", lastname = "Gateway", phoneNumber = "25100100" })).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await admin.PutAsJsonAsync("/auth/api/users/" + id + "/admin", new { id, userName = "dorra.gateway", password = "Secret25", firstname = "Dorra", lastname = "Gateway", phoneNumber = "25100100" })).StatusCode);
             Assert.Equal(HttpStatusCode.Unauthorized, (await _factory.CreateClient().PostAsJsonAsync("/auth/api/auth/login", new { username = "x", password = "y" })).StatusCode);
+            var forged = _factory.CreateClient();
+            forged.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", "not-a-token");
+            Assert.Equal(HttpStatusCode.Unauthorized, (await forged.PostAsJsonAsync("/sites/api/employees", new { name = "Forged" })).StatusCode);
 
-            logs = await Logs(3);
-            Assert.Equal(3, logs.Count);
+            logs = await Logs(4);
+            Assert.Equal(4, logs.Count);
             var sites = logs[1];
             Assert.Equal("Sites", sites.Microservice);
             Assert.Equal("/sites/api/employees", sites.Path);
@@ -71,7 +76,13 @@ namespace Backend.Tests
 
             Assert.Equal("Authentication", logs[2].Microservice);
             Assert.Equal("PUT", logs[2].Method);
-            Assert.Equal("/auth/api/users/" + id, logs[2].Path);
+            Assert.Equal("/auth/api/users/" + id + "/admin", logs[2].Path);
+            Assert.Contains("Gateway", logs[2].Data);
+            Assert.DoesNotContain("Secret25", logs[2].Data);
+            Assert.Null(logs[3].User);
+
+            await Task.WhenAll(Enumerable.Range(0, 40).Select(i => admin.PostAsJsonAsync("/sites/api/employees", new { name = "Clerk" + i })));
+            Assert.Equal(44, (await Logs(44)).Count);
         }
     }
 }
