@@ -100,13 +100,15 @@ namespace OilMill_CashBox_Backend.Auth.Data.Repositories
 
             foreach (var roleUser in usersToRemove)
             {
-                // No existence check here, unlike the group removal below; a user without this
-                // grant makes SaveChanges fail and the whole call rolls back.
-                _ctx.UserPermissions.Remove(new UserPermissions
+                // Like the group removal below, only users who hold this grant are removed.
+                if (_ctx.UserPermissions.Any(up => up.PermissionId == permissionId && up.UserId == roleUser.UserId))
                 {
-                    PermissionId = permissionId, 
-                    UserId = roleUser.UserId
-                });
+                    _ctx.UserPermissions.Remove(new UserPermissions
+                    {
+                        PermissionId = permissionId, 
+                        UserId = roleUser.UserId
+                    });
+                }
             }
             
             _ctx.SaveChanges();

@@ -44,9 +44,11 @@ namespace OilMill_CashBox_Backend.Auth.Data.Repositories
         }
         public string GetLastUsername(string username)
         {
-            // Compares against the upper-cased prefix and takes the highest match in descending
-            // string order, so "JOHN10" sorts below "JOHN9". Returns null when nothing matches.
-            return _ctx.Users.Select(u => u.UserName).OrderByDescending(s => s).FirstOrDefault(s => s.StartsWith(username.ToUpper()));
+            // Matches the upper-cased name itself or the name with a numbered suffix and takes the
+            // highest one, longest first, so "JOHN.10" sorts above "JOHN.9". Returns null when
+            // nothing matches.
+            return _ctx.Users.Select(u => u.UserName).OrderByDescending(s => s.Length).ThenByDescending(s => s)
+                .FirstOrDefault(s => s.ToUpper() == username.ToUpper() || s.ToUpper().StartsWith(username.ToUpper() + "."));
         }
 
         public void SaveRefreshToken(RefreshToken refreshToken, RefreshToken old)
@@ -99,9 +101,12 @@ namespace OilMill_CashBox_Backend.Auth.Data.Repositories
         {
             foreach (PermissionsRoles rolePermission in _ctx.PermissionsRoles.Where(rp => rp.RoleId == roleId).ToList())
             {
-                // Removes by a new key-only entity without loading it; SaveChanges throws if the
-                // user lacks any of the role's permissions.
-                _ctx.UserPermissions.Remove(new UserPermissions { UserId = userId, PermissionId = rolePermission.PermissionId });
+                // Removes by a new key-only entity without loading it, only the permissions the
+                // user holds.
+                if (_ctx.UserPermissions.Any(up => up.UserId == userId && up.PermissionId == rolePermission.PermissionId))
+                {
+                    _ctx.UserPermissions.Remove(new UserPermissions { UserId = userId, PermissionId = rolePermission.PermissionId });
+                }
             }
 
             _ctx.SaveChanges();
@@ -122,10 +127,13 @@ namespace OilMill_CashBox_Backend.Auth.Data.Repositories
 
         public void GrantAllAdminPermissions(string userId)
         {
-            // Adds every non-SuperAdmins permission with no check for ones the user already holds.
-            foreach (Permission permission in _ctx.Permissions.Where(p => p.Group != Permission.Categories.SuperAdmins))
+            // Adds every non-SuperAdmins permission the user does not already hold.
+            foreach (Permission permission in _ctx.Permissions.Where(p => p.Group != Permission.Categories.SuperAdmins).ToList())
             {
-                _ctx.UserPermissions.Add(new UserPermissions { UserId = userId, PermissionId = permission.Id });
+                if (!_ctx.UserPermissions.AsNoTracking().Any(up => up.UserId == userId && up.PermissionId == permission.Id))
+                {
+                    _ctx.UserPermissions.Add(new UserPermissions { UserId = userId, PermissionId = permission.Id });
+                }
             }
 
             _ctx.SaveChanges();

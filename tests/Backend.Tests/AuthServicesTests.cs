@@ -85,6 +85,15 @@ namespace Backend.Tests
             }
             Assert.DoesNotContain(permission.Id, PermissionsOf(userId));
 
+            var deniedId = CreateUser("Walid", "Refuse", "23100101", "Cashier");
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IUsersService>(scope).DenyUserPermission(deniedId, permission.Id);
+                var user = Service<IUsersService>(scope).GetById(deniedId);
+                Service<IRolesService>(scope).ExcludeUserOfRole(user, "Cashier");
+                Assert.Empty(Service<IRolesService>(scope).GetUserRoles(user));
+            }
+
             using (var scope = _factory.Services.CreateScope())
             {
                 Service<IRolesService>(scope).UpdateRole(new IdentityRole { Id = RoleId("Cashier"), Name = "Caissier" }).Wait();
@@ -178,9 +187,11 @@ namespace Backend.Tests
                 service.AddRolePermission(single.Id, roleId);
             }
             Assert.Equal(new[] { single.Id }, PermissionsOf(userId));
+            var deniedId = CreateUser("Badr", "Refuse", "23500501", "Weigher");
 
             using (var scope = _factory.Services.CreateScope())
             {
+                Service<IUsersService>(scope).DenyUserPermission(deniedId, single.Id);
                 Service<IPermissionsService>(scope).RemoveRolePermission(single.Id, roleId);
             }
             Assert.Empty(PermissionsOf(userId));

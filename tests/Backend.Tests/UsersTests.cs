@@ -80,6 +80,12 @@ namespace Backend.Tests
             Assert.Equal("amine.bentrabelsi", user.GetProperty("userName").GetString());
             Assert.Equal(3, user.GetProperty("siteId").GetInt32());
             Assert.Equal(HttpStatusCode.OK, (await _factory.Login("amine.bentrabelsi", "22100100")).StatusCode);
+            for (var i = 1; i <= 11; i++)
+            {
+                Assert.Equal("amine.bentrabelsi." + i, (await CreateUser(superAdmin, "Amine", "Ben Trabelsi", "221001" + (10 + i))).GetProperty("userName").GetString());
+            }
+            Assert.Equal("amine.ben", (await CreateUser(superAdmin, "Amine", "Ben", "22100130")).GetProperty("userName").GetString());
+            Assert.Equal("amine.ben.1", (await CreateUser(superAdmin, "Amine", "Ben", "22100131")).GetProperty("userName").GetString());
 
             var admin = await CreateUser(superAdmin, "Sonia", "Admin", "22100101", 7, "Gabes");
             AddToRole(admin.GetProperty("id").GetString(), "Admin");
@@ -109,6 +115,12 @@ namespace Backend.Tests
             Assert.Equal("hedi@mill.tn", info.GetProperty("email").GetString());
             Assert.Equal("Cashier", info.GetProperty("occupation").GetString());
             Assert.Equal(4, info.GetProperty("siteId").GetInt32());
+
+            AddToRole((await CreateUser(superAdmin, "Hela", "Otheradmin", "22200202", 8, "Sousse")).GetProperty("id").GetString(), "Admin");
+            var otherAdmin = await _factory.SignedIn("hela.otheradmin", "22200202");
+            var refused = await otherAdmin.PutAsJsonAsync("/auth/api/users/" + id + "/admin", new { id, userName = "hedi.k", password = "taken1", firstname = "H", lastname = "K" });
+            Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await _factory.Login("hedi.k", "newpass1")).StatusCode);
         }
 
         [Fact]
@@ -190,6 +202,11 @@ namespace Backend.Tests
             Assert.Equal(HttpStatusCode.OK, (await superAdmin.DeleteAsync("/auth/api/users/" + id + "/DenyPermission/" + read.Id)).StatusCode);
             Assert.DoesNotContain(read.Id, PermissionsOf(id));
             Assert.Contains(write.Id, PermissionsOf(id));
+
+            AddToRole((await CreateUser(superAdmin, "Yosra", "Permadmin", "22600601", 6, "Tunis")).GetProperty("id").GetString(), "Admin");
+            var otherAdmin = await _factory.SignedIn("yosra.permadmin", "22600601");
+            Assert.Equal(HttpStatusCode.BadRequest, (await otherAdmin.PostAsync("/auth/api/users/" + id + "/GrantPermission/" + read.Id, null)).StatusCode);
+            Assert.DoesNotContain(read.Id, PermissionsOf(id));
         }
     }
 }

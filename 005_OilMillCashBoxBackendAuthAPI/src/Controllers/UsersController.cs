@@ -65,7 +65,7 @@ namespace OilMill_CashBox_Backend.Auth.API.Controllers
 
             var user = _usersService.GetById(userAdminParams.Id);
 
-            if (user is null || !isAdmin && userId != userAdminParams.Id) return BadRequest("Unauthorized");
+            if (user is null || !isAdmin && userId != userAdminParams.Id || IsOutsideCallersSite(user)) return BadRequest("Unauthorized");
 
             var result = await _usersService.Update(userAdminParams.Id, _mapper.Map<Domain.Models.User>(userAdminParams), userAdminParams.Password);
 
@@ -85,7 +85,7 @@ namespace OilMill_CashBox_Backend.Auth.API.Controllers
 
             var user = _usersService.GetById(userAdminParams.Id);
 
-            if (user is null || !isAdmin && userId != userAdminParams.Id) return BadRequest("Unauthorized");
+            if (user is null || !isAdmin && userId != userAdminParams.Id || IsOutsideCallersSite(user)) return BadRequest("Unauthorized");
 
             var userModel = _mapper.Map<Domain.Models.User>(userAdminParams);
             userModel.UserName = user.UserName;
@@ -161,6 +161,8 @@ namespace OilMill_CashBox_Backend.Auth.API.Controllers
         [HttpPost("{id}/GrantPermission/{permissionId}")]
         public IActionResult GrantPermission([FromRoute] string id, int permissionId)
         {
+            if (IsOutsideCallersSite(_usersService.GetById(id))) return BadRequest("Unauthorized");
+
             _usersService.GrantUserPermission(id, permissionId);
             return Ok();
         }
@@ -169,6 +171,8 @@ namespace OilMill_CashBox_Backend.Auth.API.Controllers
         [HttpPost("{id}/GrantAllPermissions")]
         public async Task<IActionResult> GrantAllPermission([FromRoute] string id)
         {
+            if (IsOutsideCallersSite(_usersService.GetById(id))) return BadRequest("Unauthorized");
+
             _usersService.GrantAllPermissions(id);
             return Ok();
         }
@@ -177,8 +181,18 @@ namespace OilMill_CashBox_Backend.Auth.API.Controllers
         [HttpDelete("{id}/DenyPermission/{permissionId}")]
         public IActionResult DenyPermission([FromRoute] string id, [FromRoute] int permissionId)
         {
+            if (IsOutsideCallersSite(_usersService.GetById(id))) return BadRequest("Unauthorized");
+
             _usersService.DenyUserPermission(id, permissionId);
             return Ok();
+        }
+
+        private bool IsOutsideCallersSite(Domain.Models.User user)
+        {
+            var isSuperAdmin = User.Claims.Any(c => c.Type == "http://schemas.microsoft.com/ws/2008/06/identity/claims/role" && c.Value == "SuperAdmin");
+            var siteId = Convert.ToInt32(User.Claims.First(c => c.Type == "SiteId").Value);
+
+            return !isSuperAdmin && user?.SiteId != siteId;
         }
     }
 }

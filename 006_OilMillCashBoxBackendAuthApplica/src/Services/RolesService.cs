@@ -73,6 +73,8 @@ namespace OilMill_CashBox_Backend.Auth.Application.Services
         public async Task UpdateRole(IdentityRole _role)
         {
             var role = await _roleManager.FindByIdAsync(_role.Id);
+            if (role == null)
+                throw new InvalidOperationException("Role not found");
 
             await _roleManager.SetRoleNameAsync(role, _role.Name);
 

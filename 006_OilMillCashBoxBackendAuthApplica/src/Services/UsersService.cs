@@ -89,6 +89,8 @@ namespace OilMill_CashBox_Backend.Auth.Application.Services
         public async Task<IdentityResult> Update(string id, User userParams, string password = null)
         {
             var user = await _userManager.FindByIdAsync(id);
+            if (user == null)
+                return IdentityResult.Failed(new IdentityError { Description = "User not found" });
 
             user.Email = userParams.Email;
             user.UserName = userParams.UserName;
@@ -180,7 +182,7 @@ namespace OilMill_CashBox_Backend.Auth.Application.Services
                 username = search + "." + (n + 1);
             }
             else
-                username = search;
+                username = search + ".1";
 
             return username.ToLower();
         }
