@@ -74,14 +74,17 @@ namespace NorvoRio.Data.Repositories
 
         public Domain.Models.ChargementOlive SetTicketStatusCounted(int id, double? montantPaye)
         {
-            // Find returns null for an unknown id, and the next line then throws.
+            // Find returns null for an unknown id, and null is returned.
             var ticketToUpdate = _ctx.ChargementOlives.Find(id);
+            if (ticketToUpdate == null)
+                return null;
             ticketToUpdate.montant_paye = montantPaye; 
             // Service tickets are always marked counted; other tickets only when the paid amount
-            // equals price times net weight divided by 1000, e.g. 2.5 × 4000 / 1000 = 10. Exact
-            // double equality means any rounding difference leaves the ticket uncounted.
+            // equals price times net weight divided by 1000, e.g. 2.5 × 4000 / 1000 = 10. Both are
+            // compared as decimals, so a double rounding difference such as 3.3000000000000003 is
+            // dropped.
             ticketToUpdate.tag_comptabilise = ticketToUpdate.TypeEntreeLotOlive.ToLower() == "service extraction" ? true
-                :((((((ticketToUpdate.PrixUnitaireFinal * ticketToUpdate.PoidsNet) / 1000) == ticketToUpdate.montant_paye)) ? true : false));
+                :(((((decimal?)((ticketToUpdate.PrixUnitaireFinal * ticketToUpdate.PoidsNet) / 1000) == (decimal?)ticketToUpdate.montant_paye)) ? true : false));
             _ctx.SaveChanges();
             return ticketToUpdate;
         }

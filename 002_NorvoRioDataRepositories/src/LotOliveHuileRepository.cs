@@ -58,8 +58,10 @@ namespace NorvoRio.Data.Repositories
         /// </summary>
         public Domain.Models.LotOliveHuile Update(Domain.Models.LotOliveHuile lot)
         {
-            // Find returns null for an unknown id, and the field copies then throw.
+            // Find returns null for an unknown id, and null is returned.
             var lotToUpdate = _ctx.LotOliveHuiles.Find(lot.IdLotOliveHuile);
+            if (lotToUpdate == null)
+                return null;
             // A status matching no case copies nothing, but SaveChanges still runs.
             switch (lot.StatuHuile.Trim())
             {

@@ -162,7 +162,7 @@ namespace OilMill_CashBox_Backend.Sites.API.Controllers
         }
 
         [HttpGet("{id:int}")]
-        [Authorize(Roles = "SuperAdmin")]
+        [Authorize]
         public IActionResult GetSite([FromRoute] int id)
         {
             var roles = User.Claims.Where(c => c.Type == ClaimTypes.Role);

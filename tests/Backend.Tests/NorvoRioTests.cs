@@ -72,11 +72,13 @@ namespace Backend.Tests
             var goods = Ticket(21, day, 2.5, 4000);
             var underpaid = Ticket(21, day, 2.5, 4000);
             var service = Ticket(21, day, 0.3, 1000, type: "Service Extraction");
-            Write(goods, underpaid, service);
+            var decimalPrice = Ticket(21, day, 1.1, 3000);
+            Write(goods, underpaid, service, decimalPrice);
 
             using var scope = Scope();
             var deliveries = scope.ServiceProvider.GetRequiredService<IChargementOliveService>();
             Assert.True(deliveries.SetTicketStatusCounted(goods.IdChargementOlive, 10).tag_comptabilise);
+            Assert.True(deliveries.SetTicketStatusCounted(decimalPrice.IdChargementOlive, 3.3).tag_comptabilise);
             var partly = deliveries.SetTicketStatusCounted(underpaid.IdChargementOlive, 9);
             Assert.False(partly.tag_comptabilise);
             Assert.Equal(9, partly.montant_paye);

@@ -116,7 +116,8 @@ namespace Backend.Tests
 
             var admin = await _factory.SignedIn("aziz.sitemonastir", "24300300");
             Assert.Equal("Monastir", (await Json(await admin.GetAsync("/sites/api/sites/my"))).GetProperty("name").GetString());
-            Assert.Equal(HttpStatusCode.Forbidden, (await admin.GetAsync("/sites/api/sites/" + id)).StatusCode);
+            Assert.Equal("Monastir", (await Json(await admin.GetAsync("/sites/api/sites/" + id))).GetProperty("name").GetString());
+            Assert.Equal(HttpStatusCode.Forbidden, (await admin.GetAsync("/sites/api/sites/" + (id + 1))).StatusCode);
 
             var superAdmin = await _factory.SignedIn();
             Assert.Equal("Monastir", (await Json(await superAdmin.GetAsync("/sites/api/sites/" + id))).GetProperty("name").GetString());

@@ -80,8 +80,10 @@ namespace OilMill_CashBox_Backend.CashBoxs.Data.Repository
         /// </summary>
         public CashBox AddOperationTypesToCashBox(int id, OperationType[] operationTypesList)
         {
-            // GetById returns null for an unknown id, and the following calls then throw.
+            // GetById returns null for an unknown id, and null is returned.
             var cashBox = GetById(id);
+            if (cashBox == null)
+                return null;
             _ctx.Attach(cashBox);
             foreach (OperationType operationType in operationTypesList)
             {
