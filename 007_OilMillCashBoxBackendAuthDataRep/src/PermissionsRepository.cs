@@ -40,8 +40,11 @@ namespace OilMill_CashBox_Backend.Auth.Data.Repositories
 
         public void GrantUserPermission(UserPermissions userPermission)
         {
-            _ctx.UserPermissions.Add(userPermission);
-            _ctx.SaveChanges();
+            if (!_ctx.UserPermissions.Any(up => up.UserId == userPermission.UserId && up.PermissionId == userPermission.PermissionId))
+            {
+                _ctx.UserPermissions.Add(userPermission);
+                _ctx.SaveChanges();
+            }
         }
 
         public IEnumerable<Permission> GetForUser(string userId, PermissionGroup? group)

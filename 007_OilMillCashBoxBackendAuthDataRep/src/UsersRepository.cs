@@ -76,9 +76,12 @@ namespace OilMill_CashBox_Backend.Auth.Data.Repositories
 
         public void GrantUserPermission(string id, int permissionId)
         {
-            _ctx.UserPermissions.Add(
-                new UserPermissions { UserId = id, PermissionId = permissionId});
-            _ctx.SaveChanges();
+            if (!_ctx.UserPermissions.Any(up => up.UserId == id && up.PermissionId == permissionId))
+            {
+                _ctx.UserPermissions.Add(
+                    new UserPermissions { UserId = id, PermissionId = permissionId});
+                _ctx.SaveChanges();
+            }
         }
 
         public void GrantRolePermissions(string userId, string roleId)

@@ -131,8 +131,14 @@ namespace Backend.Tests
             Permission permission;
             using (var scope = _factory.Services.CreateScope())
             {
+                Service<IRolesService>(scope).CreateRole("Presser");
+                Service<IRolesService>(scope).AddUserToRole(Service<IUsersService>(scope).GetById(adminId), "Presser");
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
                 var admin = Service<RoleManager<IdentityRole>>(scope).FindByNameAsync("Admin").Result;
-                permission = Service<IPermissionsService>(scope).Create(new Permission { Code = "edit-site", Group = (PermissionGroup)3 }, false, new[] { admin }).Result;
+                var presser = Service<RoleManager<IdentityRole>>(scope).FindByNameAsync("Presser").Result;
+                permission = Service<IPermissionsService>(scope).Create(new Permission { Code = "edit-site", Group = (PermissionGroup)3 }, false, new[] { admin, presser }).Result;
             }
 
             Assert.Contains(permission.Id, PermissionsOf(adminId));

@@ -193,6 +193,7 @@ namespace Backend.Tests
             var write = CreatePermission("write-cash");
 
             Assert.Equal(HttpStatusCode.OK, (await superAdmin.PostAsync("/auth/api/users/" + id + "/GrantPermission/" + read.Id, null)).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await superAdmin.PostAsync("/auth/api/users/" + id + "/GrantPermission/" + read.Id, null)).StatusCode);
             Assert.Equal(new[] { read.Id }, PermissionsOf(id));
 
             Assert.Equal(HttpStatusCode.OK, (await superAdmin.PostAsync("/auth/api/users/" + id + "/GrantAllPermissions", null)).StatusCode);

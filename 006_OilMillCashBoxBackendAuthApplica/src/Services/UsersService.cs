@@ -151,6 +151,8 @@ namespace OilMill_CashBox_Backend.Auth.Application.Services
         public Task<IdentityResult> UpdatePassword(string userId, string old, string newPassword)
         {
             var user = GetById(userId);
+            if (user == null)
+                return Task.FromResult(IdentityResult.Failed(new IdentityError { Description = "User not found" }));
 
             return _userManager.ChangePasswordAsync(user, old, newPassword);
         }
