@@ -1,12 +1,10 @@
 using Microsoft.AspNetCore.Http;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace OilMill_CashBox_Backend.Gateway.Logging
@@ -15,7 +13,6 @@ namespace OilMill_CashBox_Backend.Gateway.Logging
     public class RequestLoggingMiddleware
     {
         private readonly RequestDelegate _next;
-        private readonly IConfiguration _configuration;
         private readonly ILogger<RequestLoggingMiddleware> _logger;
         public RequestLoggingMiddleware(RequestDelegate next, ILogger<RequestLoggingMiddleware> logger)
         {
@@ -41,7 +38,6 @@ namespace OilMill_CashBox_Backend.Gateway.Logging
                 {
                     if (httpContext.Request.Headers.Any(h => h.Key == "Authorization"))
                     {
-                        StreamReader re = new StreamReader(httpContext.Request.Body, Encoding.UTF8);
                         RequestLog requestLog = new RequestLog {
                             UserId = claims.FirstOrDefault(c => c.Type == "UserId")?.Value,
                             User = claims.FirstOrDefault(c => c.Type == "Username")?.Value,
