@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Claims;
 using System.Threading.Tasks;
 using AutoMapper;
 using Microsoft.AspNetCore.Authorization;
@@ -35,7 +36,7 @@ namespace OilMill_CashBox_Backend.Auth.API.Controllers
 
             var user = _mapper.Map<Domain.Models.User>(userRegistrationModel);
 
-            var isSuperAdmin = User.Claims.Any(c => c.Type == "http://schemas.microsoft.com/ws/2008/06/identity/claims/role" && c.Value == "SuperAdmin");
+            var isSuperAdmin = User.Claims.Any(c => c.Type == ClaimTypes.Role && c.Value == "SuperAdmin");
 
             if (!isSuperAdmin)
             {
@@ -61,7 +62,7 @@ namespace OilMill_CashBox_Backend.Auth.API.Controllers
             if (!ModelState.IsValid) return BadRequest("Invalid data");
 
             var userId = User.Claims.First(c => c.Type == "UserId").Value;
-            var isAdmin = User.Claims.Any(c => c.Type == "http://schemas.microsoft.com/ws/2008/06/identity/claims/role" && (c.Value == "SuperAdmin" || c.Value == "Admin"));
+            var isAdmin = User.Claims.Any(c => c.Type == ClaimTypes.Role && (c.Value == "SuperAdmin" || c.Value == "Admin"));
 
             var user = _usersService.GetById(userAdminParams.Id);
 
@@ -76,21 +77,21 @@ namespace OilMill_CashBox_Backend.Auth.API.Controllers
         }
 
         [HttpPut("{id}")]
-        public async Task<IActionResult> UpdateUser([FromBody] UserUpdateModel userAdminParams)
+        public async Task<IActionResult> UpdateUser([FromBody] UserUpdateModel userParams)
         {
             if (!ModelState.IsValid) return BadRequest("Invalid data");
 
             var userId = User.Claims.First(c => c.Type == "UserId").Value;
-            var isAdmin = User.Claims.Any(c => c.Type == "http://schemas.microsoft.com/ws/2008/06/identity/claims/role" && (c.Value == "SuperAdmin" || c.Value == "Admin"));
+            var isAdmin = User.Claims.Any(c => c.Type == ClaimTypes.Role && (c.Value == "SuperAdmin" || c.Value == "Admin"));
 
-            var user = _usersService.GetById(userAdminParams.Id);
+            var user = _usersService.GetById(userParams.Id);
 
-            if (user is null || !isAdmin && userId != userAdminParams.Id || IsOutsideCallersSite(user)) return BadRequest("Unauthorized");
+            if (user is null || !isAdmin && userId != userParams.Id || IsOutsideCallersSite(user)) return BadRequest("Unauthorized");
 
-            var userModel = _mapper.Map<Domain.Models.User>(userAdminParams);
+            var userModel = _mapper.Map<Domain.Models.User>(userParams);
             userModel.UserName = user.UserName;
 
-            var result = await _usersService.Update(userAdminParams.Id, userModel);
+            var result = await _usersService.Update(userParams.Id, userModel);
 
             if (result.Succeeded)
                 return Ok(result);
@@ -138,7 +139,7 @@ namespace OilMill_CashBox_Backend.Auth.API.Controllers
         [HttpGet]
         public IActionResult GetUsers([FromQuery] int? site)
         {
-            var isSuperAdmin = User.Claims.Any(c => c.Type == "http://schemas.microsoft.com/ws/2008/06/identity/claims/role" && c.Value == "SuperAdmin");
+            var isSuperAdmin = User.Claims.Any(c => c.Type == ClaimTypes.Role && c.Value == "SuperAdmin");
             IEnumerable<Domain.Models.User> users;
             if (isSuperAdmin)
             {
@@ -189,7 +190,7 @@ namespace OilMill_CashBox_Backend.Auth.API.Controllers
 
         private bool IsOutsideCallersSite(Domain.Models.User user)
         {
-            var isSuperAdmin = User.Claims.Any(c => c.Type == "http://schemas.microsoft.com/ws/2008/06/identity/claims/role" && c.Value == "SuperAdmin");
+            var isSuperAdmin = User.Claims.Any(c => c.Type == ClaimTypes.Role && c.Value == "SuperAdmin");
             var siteId = Convert.ToInt32(User.Claims.First(c => c.Type == "SiteId").Value);
 
             return !isSuperAdmin && user?.SiteId != siteId;

@@ -14,7 +14,7 @@ namespace OilMill_CashBox_Backend.Auth.Application.Interfaces
 
         IEnumerable<User> GetSiteUsers(int siteId);
         User GetById(string id);
-        User GetByUsername(string loginModelUsername);
+        User GetByUsername(string username);
         Task<IdentityResult> Create(User user);
         Task<IdentityResult> Update(string id, User user, string password = null);
 

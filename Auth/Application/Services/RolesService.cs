@@ -29,10 +29,7 @@ namespace OilMill_CashBox_Backend.Auth.Application.Services
                 Name = name,
             };
 
-            var r = _roleManager.CreateAsync(role).Result;
-
-
-            return r;
+            return _roleManager.CreateAsync(role).Result;
         }
 
         public string[] GetUserRoles(User user)
@@ -48,9 +45,9 @@ namespace OilMill_CashBox_Backend.Auth.Application.Services
                 throw new Exception("Failed to add user to role");
             }
 
-            var roleId = _usersRepository.GetRoleByName(roleName);
+            var role = _usersRepository.GetRoleByName(roleName);
 
-            _usersRepository.GrantRolePermissions(user.Id, roleId.Id);
+            _usersRepository.GrantRolePermissions(user.Id, role.Id);
         }
 
         public void ExcludeUserOfRole(User user, string roleName)
@@ -60,9 +57,9 @@ namespace OilMill_CashBox_Backend.Auth.Application.Services
                 throw new Exception("Failed to exclude user from role");
             }
 
-            var roleId = _usersRepository.GetRoleByName(roleName);
+            var role = _usersRepository.GetRoleByName(roleName);
 
-            _usersRepository.DenyRolePermissions(user.Id, roleId.Id);
+            _usersRepository.DenyRolePermissions(user.Id, role.Id);
         }
 
         public IList<IdentityRole> GetRoles()

@@ -61,9 +61,9 @@ namespace OilMill_CashBox_Backend.Auth.Application.Services
             return _userManager.FindByIdAsync(id).Result;
         }
 
-        public User GetByUsername(string loginModelUsername)
+        public User GetByUsername(string username)
         {
-            return _userManager.FindByNameAsync(loginModelUsername).Result;
+            return _userManager.FindByNameAsync(username).Result;
         }
 
         public async Task<IdentityResult> Create(User user)

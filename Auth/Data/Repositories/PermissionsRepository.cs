@@ -52,8 +52,7 @@ namespace OilMill_CashBox_Backend.Auth.Data.Repositories
             var us = _ctx.UserPermissions.Include(up => up.User).Include(up => up.Permission).Where(up => up.UserId == userId);
             if (group.HasValue)
             {
-                // Groups are compared as ints so the enum filter translates to SQL.
-                us = us.Where(up => (int)up.Permission.Group == (int)group);
+                us = us.Where(up => up.Permission.Group == group);
             }
 
             return us.Select(up => up.Permission);
@@ -165,10 +164,10 @@ namespace OilMill_CashBox_Backend.Auth.Data.Repositories
 
         public void RemovePermissionGroupToRole(string roleId, PermissionGroup group)
         {
-            var toAdd = _ctx.Permissions.Where(p => p.Group == group).ToList();
+            var toRemove = _ctx.Permissions.Where(p => p.Group == group).ToList();
             var usersToRemove = _ctx.UserRoles.Where(ur => ur.RoleId == roleId).ToList();
 
-            foreach (var permission in toAdd)
+            foreach (var permission in toRemove)
             {
                 // Permissions of the group that the role lacks are skipped along with their users.
                 if (_ctx.PermissionsRoles.Any(pr => pr.PermissionId == permission.Id && pr.RoleId == roleId))
@@ -198,7 +197,7 @@ namespace OilMill_CashBox_Backend.Auth.Data.Repositories
         public bool CheckPermission(PermissionGroup group, string code)
         {
             return 
-                _ctx.Permissions.Any(p => (int) p.Group == (int) group && p.Code.ToLower() == code.ToLower());
+                _ctx.Permissions.Any(p => p.Group == group && p.Code.ToLower() == code.ToLower());
         }
 
         public Permission Delete(int id)
