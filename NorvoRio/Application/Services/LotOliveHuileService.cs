@@ -11,23 +11,20 @@ namespace NorvoRio.Application.Services
     /// </summary>
     public class LotOliveHuileService : ILotOliveHuileService
     {
-        /// <summary>
-        /// Despite the name, this field holds the lot repository.
-        /// </summary>
-        private readonly ILotOliveHuileRepository _chargement_OliveRepository;
+        private readonly ILotOliveHuileRepository _lotOliveHuileRepository;
         public LotOliveHuileService(ILotOliveHuileRepository lotOliveHuileRepository)
         {
-            _chargement_OliveRepository = lotOliveHuileRepository;
+            _lotOliveHuileRepository = lotOliveHuileRepository;
         }
 
         public IEnumerable<LotOliveHuile> GetAll(LotOliveHuileFilter filter, out int count)
         {
-            return _chargement_OliveRepository.GetAll(filter, out count);
+            return _lotOliveHuileRepository.GetAll(filter, out count);
         }
 
         public LotOliveHuile GetById(int id)
         {
-            return _chargement_OliveRepository.GetById(id);
+            return _lotOliveHuileRepository.GetById(id);
         }
 
         /// <summary>
@@ -36,7 +33,7 @@ namespace NorvoRio.Application.Services
         /// </summary>
         public LotOliveHuile Update(LotOliveHuile lot)
         {
-            return _chargement_OliveRepository.Update(lot);
+            return _lotOliveHuileRepository.Update(lot);
         }
     }
 }

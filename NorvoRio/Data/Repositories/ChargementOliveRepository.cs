@@ -84,7 +84,7 @@ namespace NorvoRio.Data.Repositories
             // compared as decimals, so a double rounding difference such as 3.3000000000000003 is
             // dropped.
             ticketToUpdate.tag_comptabilise = ticketToUpdate.TypeEntreeLotOlive.ToLower() == "service extraction" ? true
-                :(((((decimal?)((ticketToUpdate.PrixUnitaireFinal * ticketToUpdate.PoidsNet) / 1000) == (decimal?)ticketToUpdate.montant_paye)) ? true : false));
+                : (decimal?)((ticketToUpdate.PrixUnitaireFinal * ticketToUpdate.PoidsNet) / 1000) == (decimal?)ticketToUpdate.montant_paye;
             _ctx.SaveChanges();
             return ticketToUpdate;
         }
@@ -124,7 +124,7 @@ namespace NorvoRio.Data.Repositories
         /// </summary>
         public double getTotalAmountOfLastWeek(DateTime endDate)
         {
-            var startDate = endDate.AddDays(Convert.ToDouble(-7));
+            var startDate = endDate.AddDays(-7);
             
             return _ctx.ChargementOlives.Where(co => co.DateEntree.Value.Date < endDate.Date && co.DateEntree.Value.Date >= startDate.Date
             && co.StatuOlive !="Annulé" && co.PrixUnitaireFinal.HasValue && co.PrixUnitaireFinal.Value > 0)
