@@ -23,29 +23,25 @@ namespace OilMill_CashBox_Backend.CashBoxs.Data.Repository
         {
             // Operation types are loaded through the link rows so callers get the names, not only
             // the ids.
-            var cashBoxQuery = _ctx.CashBoxs
+            return _ctx.CashBoxs
                 .Include(cb => cb.CashBoxOperationTypes)
                 .ThenInclude(ot => ot.OperationType);
-
-            return cashBoxQuery;
         }
 
         public CashBox GetById(int id)
         {
-            var cashBoxesQuery = _ctx.CashBoxs
+            return _ctx.CashBoxs
                 .Where(cb => cb.Id == id)
                 .Include(cb => cb.CashBoxOperationTypes)
                 .ThenInclude(ot => ot.OperationType)
                 .FirstOrDefault();
-            return cashBoxesQuery;
         }
 
         public IEnumerable<CashBoxOperationType> GetOperationTypes(int id)
         {
-            var query = _ctx.CashBoxOperationTypes
+            return _ctx.CashBoxOperationTypes
                 .Where(cbot => cbot.CashBoxId == id)
                 .Include(cbot => cbot.OperationType);
-            return query;
         }
 
         public CashBox Create(CashBox cashBox)

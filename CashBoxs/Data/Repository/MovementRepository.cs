@@ -23,7 +23,7 @@ namespace OilMill_CashBox_Backend.CashBoxs.Data.Repository
             // matching row is loaded before sorting and paging. A null filter field turns its
             // condition off. A direction flag of 1 keeps rows with a positive amount in that
             // column, and any other non-null value keeps no rows.
-            var tmp = _ctx.Movements
+            var movements = _ctx.Movements
                 .Where(mv => ((filter.CashBoxId == null) || (mv.CashBoxId == filter.CashBoxId.Value)) &&
                         mv.CampaignId != null && mv.Campaign.IsCurrent == true &&
                         ((filter.MovementDateFrom == null) || (mv.Date.AddMinutes(-filter.TimezoneOffset).Date >= filter.MovementDateFrom.Value.Date)) &&
@@ -37,7 +37,7 @@ namespace OilMill_CashBox_Backend.CashBoxs.Data.Repository
 
             // The count is taken before Skip and Take, so it is the total across all pages.
             // AsEnumerable is lazy, so the query runs again when the sorted page is enumerated.
-            count = tmp.Count();
+            count = movements.Count();
 
             // Any value other than "asc", null included, sorts descending.
             if (filter.SortDirection == "asc")
@@ -45,20 +45,20 @@ namespace OilMill_CashBox_Backend.CashBoxs.Data.Repository
                 // The sort column is looked up by reflection on the row's property name. An
                 // unknown name makes GetProperty return null and throws when the sequence is
                 // enumerated, not here.
-                tmp = tmp.OrderBy(x => GetPropertyValue(x, filter.SortColumn));
+                movements = movements.OrderBy(x => GetPropertyValue(x, filter.SortColumn));
             }
             else
             {
-                tmp = tmp.OrderByDescending(x => GetPropertyValue(x, filter.SortColumn));
+                movements = movements.OrderByDescending(x => GetPropertyValue(x, filter.SortColumn));
             }
 
             // Page is 1-based: page 3 with a page size of 20 skips 40 rows and takes 20. A page
             // below 1 gives a negative skip, which Skip treats as zero.
-            tmp = tmp
+            movements = movements
                 .Skip((filter.Page - 1) * filter.PageSize)
                 .Take(filter.PageSize);
 
-            return tmp;
+            return movements;
         }
 
         public Movement GetById(int id)
@@ -167,11 +167,11 @@ namespace OilMill_CashBox_Backend.CashBoxs.Data.Repository
         /// <returns></returns>
         public bool Delete(int id)
         {
-            var tran = _ctx.Movements.Find(id);
-            if (tran == null)
+            var movement = _ctx.Movements.Find(id);
+            if (movement == null)
                 return false;
 
-            _ctx.Movements.Remove(tran);
+            _ctx.Movements.Remove(movement);
             _ctx.SaveChanges();
 
             return true;
@@ -188,11 +188,10 @@ namespace OilMill_CashBox_Backend.CashBoxs.Data.Repository
                 // Max on an empty sequence of non-nullable numbers throws, so the catch turns the
                 // first movement of a box into number 1. It also returns 1 on any other failure,
                 // such as a lost connection.
-                var num = _ctx.Movements.AsNoTracking()
+                return _ctx.Movements.AsNoTracking()
                    .Where(mv => mv.CashBoxId == cashBoxId && mv.CampaignId != null && mv.Campaign.IsCurrent == true)
                    .Select(m => m.Number)
                    .Max() + 1;
-                return num;
             }
             catch (Exception)
             {

@@ -55,23 +55,18 @@ namespace OilMill_CashBox_Backend.CashBoxs.Data.Repository
 
         public Operation GetById(int id)
         {
-
-            var result = _ctx.Operations
+            return _ctx.Operations
                 .Where(op => op.Id == id)
                 .Include(o => o.Movements)
                 .Include(o => o.OperationType)
                 .Include(o => o.CashBox)
                 .Include(o => o.ThirdParty)
                 .FirstOrDefault();
-
-            return result;
         }
 
         public IEnumerable<Operation> GetByThirdPartyId(int thirdPartyId)
         {
-            var result = _ctx.Operations.Where(op => op.ThirdPartyId == thirdPartyId && op.CampaignId.HasValue && op.Campaign.IsCurrent);
-
-            return result;
+            return _ctx.Operations.Where(op => op.ThirdPartyId == thirdPartyId && op.CampaignId.HasValue && op.Campaign.IsCurrent);
         }
 
         public Operation Create(Operation operation)

@@ -18,14 +18,12 @@ namespace OilMill_CashBox_Backend.CashBoxs.Data.Repository
         {
             // Returns a deferred query sorted by label, so it runs against the database each time
             // it is enumerated.
-            var result = _ctx.OperationTypes.OrderBy(ot => ot.Label);
-            return result;
+            return _ctx.OperationTypes.OrderBy(ot => ot.Label);
         }
 
         public OperationType GetById(int id)
         {
-            var result = _ctx.OperationTypes.Where(ot => ot.Id == id).FirstOrDefault();
-            return result;
+            return _ctx.OperationTypes.Where(ot => ot.Id == id).FirstOrDefault();
         }
 
         public OperationType Create(OperationType operationType)

@@ -35,7 +35,7 @@ namespace OilMill_CashBox_Backend.CashBoxs.Data.Repository
 
         public IEnumerable<ThirdParty> GetByType(ThirdPartyType type)
         {
-            return _ctx.ThirdPartys.Where(thp => (int)thp.Type == (int)type);
+            return _ctx.ThirdPartys.Where(thp => thp.Type == type);
         }
 
         public IEnumerable<Operation> GetThirdPartiesWithBalanceMovements(int? thirdPartyId)
