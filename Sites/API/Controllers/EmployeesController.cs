@@ -130,11 +130,11 @@ namespace OilMill_CashBox_Backend.Sites.API.Controllers
                 return NotFound();
             }
 
-            var employee = _employeesService.Delete(id);
+            var deleted = _employeesService.Delete(id);
 
             // Delete can still report failure after the existence check passed, so a false result
             // also maps to NotFound.
-            if (!employee)
+            if (!deleted)
             {
                 return NotFound();
             }

@@ -67,8 +67,8 @@ namespace OilMill_CashBox_Backend.Sites.API.Controllers
 
             if (result == "Valid")
             {
-                var id = _workingHoursService.Create(workingHours);
-                return Ok(id);
+                var createdWorkingHours = _workingHoursService.Create(workingHours);
+                return Ok(createdWorkingHours);
             }
             else
             {
@@ -129,9 +129,9 @@ namespace OilMill_CashBox_Backend.Sites.API.Controllers
             }
 
             // A false result from Delete after the ownership check still maps to NotFound.
-            var workingHours = _workingHoursService.Delete(id);
+            var deleted = _workingHoursService.Delete(id);
 
-            if (!workingHours)
+            if (!deleted)
             {
                 return NotFound();
             }

@@ -13,8 +13,8 @@ namespace OilMill_CashBox_Backend.Sites.Application.Services
     {
         private readonly IWorkingHoursRepository _workingHoursRepository;
 
-        public WorkingHoursService(IWorkingHoursRepository workingHourssRepository) {
-            _workingHoursRepository = workingHourssRepository;
+        public WorkingHoursService(IWorkingHoursRepository workingHoursRepository) {
+            _workingHoursRepository = workingHoursRepository;
         }
         public WorkingHours Create(WorkingHours workingHours)
         {
